@@ -1,0 +1,16 @@
+using System;
+using Microsoft.Xna.Framework;
+
+namespace LeMangeurDEnfants.Core
+{
+  /// <summary>
+  /// Plain data for one navigation step. It holds no logic of its own.
+  /// </summary>
+  public class NavigationNode
+  {
+    public NavigationNodeType Type { get; set; }
+    public Direction Direction { get; set; }
+    public Point Trigger { get; set; }
+    public TimeSpan Wait { get; set; }
+  }
+}

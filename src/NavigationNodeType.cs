@@ -1,0 +1,11 @@
+namespace LeMangeurDEnfants.Core
+{
+    /// <summary>
+    /// Node kinds; NavigationNode shown here does not carry one.
+    /// </summary>
+    public enum NavigationNodeType
+    {
+        Trigger,
+        Wait
+    }
+}
