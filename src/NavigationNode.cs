@@ -9,6 +9,9 @@ namespace LeMangeurDEnfants.Core
   public class NavigationNode
   {
     public NavigationNodeType Type { get; set; }
+    /// <summary>
+    /// Direction to take once the trigger has been reached.
+    /// </summary>
     public Direction Direction { get; set; }
     public Point Trigger { get; set; }
     public TimeSpan Wait { get; set; }

@@ -1,7 +1,7 @@
 namespace LeMangeurDEnfants.Core
 {
     /// <summary>
-    /// Node kinds; NavigationNode shown here does not carry one.
+    /// Node kinds: a turn at a trigger point, or a wait.
     /// </summary>
     public enum NavigationNodeType
     {
