@@ -38,6 +38,15 @@ namespace LeMangeurDEnfants.Tests
       return surface;
     }
 
+    /// <summary>
+    /// Updates at 60 frames a second for the given time.
+    /// </summary>
+    public static void Hold(DrawingSurface surface, double milliseconds, params Keys[] keys)
+    {
+      for (var time = 0d; time < milliseconds; time += 1000d / 60)
+        Update(surface, 1000d / 60, keys);
+    }
+
     public static void Update(DrawingSurface surface, double milliseconds, params Keys[] keys)
     {
       surface.OnUpdate(new UpdateEventArgs(new KeyboardState(keys), default, GamePadState.Default,
