@@ -41,7 +41,7 @@ namespace MonoGame.FourEngine.Components
     /// </summary>
     public int Layer { get; set; }
     public Point Position { get; set; }
-    public Point Size => _definition.Size;
+    internal Point Size => _definition.Size;
     public event Action<SpriteDrawEventArgs> BeforeDraw;
 
     internal Texture2D Texture
@@ -98,9 +98,9 @@ namespace MonoGame.FourEngine.Components.AnimationComponent
       Loop = loop;
     }
 
-    public Point[] Frames { get; }
-    public TimeSpan FrameTime { get; }
-    public bool Loop { get; }
+    internal Point[] Frames { get; }
+    internal TimeSpan FrameTime { get; }
+    internal bool Loop { get; }
 
     /// <summary>
     /// The columns of one row of the sheet, the end exclusive.

@@ -34,11 +34,11 @@ namespace MonoGame.FourEngine.Tiled
       Objects = map.Elements("objectgroup").Elements("object").ToList();
     }
 
-    public SpriteDefinition Tileset { get; }
-    public int FirstGid { get; }
-    public int Columns { get; }
-    public List<(int Width, int[] Tiles)> TileLayers { get; }
-    public List<XElement> Objects { get; }
+    internal SpriteDefinition Tileset { get; }
+    internal int FirstGid { get; }
+    internal int Columns { get; }
+    internal List<(int Width, int[] Tiles)> TileLayers { get; }
+    internal List<XElement> Objects { get; }
   }
 
   /// <summary>
