@@ -169,7 +169,14 @@ namespace LeMangeurDEnfants.Tests
       Assert.True(icon.Visibility);
       Assert.DoesNotContain(pistol, level.Entities);
 
-      // Above the hero, who faces up, and looking away from him.
+      // Above the hero, who faces up, and looking away from him; one beside the line of fire is
+      // not hit.
+      var beside = new Enemy {Position = hero.Position - new Point(20, 36), Path = "U0,-1"};
+      level.AddEntity(beside);
+      Play.Update(surface, 16);
+      Assert.NotEqual(7, beside.Frame.X);
+      Assert.True(hero.HasPistol);
+
       var guard = new Enemy {Position = hero.Position - new Point(8, 36), Path = "U0,-1"};
       level.AddEntity(guard);
       Play.Update(surface, 16);

@@ -32,9 +32,8 @@ namespace LeMangeurDEnfants.Core.Entities
 
     public virtual bool Collide(Point dot)
     {
-      // Position is the centre here, so this rectangle is shifted by half a size from the sprite
-      // itself.
-      var rect = new Rectangle(Position, new Point(Width, Height));
+      // Position is the centre here, so the rectangle starts half a size up and left of it.
+      var rect = new Rectangle(Position - HalfSize, new Point(Width, Height));
       return rect.Contains(dot);
     }
 
