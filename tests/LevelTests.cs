@@ -155,6 +155,23 @@ namespace LeMangeurDEnfants.Tests
       Play.Update(surface, 16);
       Assert.Equal(Failed, hero.Frame);
       Assert.Equal(Failed, follower.Frame);
+
+      // The armed hero faces a guard who sees him first: the guard dies, and the follower
+      // behind the hero, in the guard's sight too, raises no alarm.
+      (surface, level, hero) = Start();
+      level.AddEntity(new Prisoner {Position = hero.Position});
+      Play.Hold(surface, 1000, Keys.Down);
+      level.AddEntity(new Pistol {Position = hero.Position});
+      Play.Update(surface, 16);
+      guard = new Enemy {Position = hero.Position + new Point(0, 40), Path = "U0,-1"};
+      level.AddEntity(guard);
+      // The guard looks before the hero shoots, as in a map that lists the guard first.
+      level.RemoveEntity(hero);
+      level.AddEntity(hero);
+      Play.Update(surface, 16);
+      Assert.Equal(new Point(7, (int) Direction.Up), guard.Frame);
+      Assert.Single(guard.Components.OfType<SpriteComponent>());
+      Assert.NotEqual(Failed, hero.Frame);
     }
 
     [Fact]

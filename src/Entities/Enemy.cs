@@ -290,11 +290,12 @@ namespace LeMangeurDEnfants.Core.Entities
                 scene.BigBoss.Fail();
             }
 
-            if (DoesSee(scene, scene.BigBoss)) FoundBoss(scene.BigBoss);
+            if (!_isDead && DoesSee(scene, scene.BigBoss)) FoundBoss(scene.BigBoss);
 
             IHaveFollower follower = scene.BigBoss;
-            // Walks the whole follower chain; any follower seen raises the alarm.
-            while (follower?.NextFollower is BaseObject baseObject)
+            // Walks the follower chain until the guard is dead or has raised the alarm; any follower
+            // seen raises it.
+            while (!_isDead && follower?.NextFollower is BaseObject baseObject)
             {
                 follower = baseObject as IHaveFollower;
                 
