@@ -59,7 +59,7 @@ namespace LeMangeurDEnfants.Core.Scenes
       }
 
       // The camera starts at its target position, so there is no easing in on the first frame.
-      Camera.Position = CalculateOptimalCameraPosition();
+      if (BigBoss != null) Camera.Position = CalculateOptimalCameraPosition();
       _cameraPosition = Camera.Position.ToVector2();
     }
     #endregion
