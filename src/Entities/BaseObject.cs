@@ -48,7 +48,7 @@ namespace LeMangeurDEnfants.Core.Entities
       base.OnUpdate(args);
       // Depth sorting: objects whose lower edge is further down the screen are drawn above those
       // further up.
-      SpriteComponent.Layer = Position.Y + Size.Y;
+      SpriteComponent.Layer = Position.Y + HalfSize.Y;
     }
   }
 }

@@ -47,8 +47,8 @@ namespace LeMangeurDEnfants.Core.Scenes
       MapBorder = new Rectangle(
         tiledEntities.Min(x => x.Position.X),
         tiledEntities.Min(x => x.Position.Y),
-        tiledEntities.Max(x => x.Position.X + x.Width),
-        tiledEntities.Max(x => x.Position.Y + x.Height));
+        tiledEntities.Max(x => x.Position.X + x.Width) - tiledEntities.Min(x => x.Position.X),
+        tiledEntities.Max(x => x.Position.Y + x.Height) - tiledEntities.Min(x => x.Position.Y));
 
       AddEntity(new IndicatorPistol {Position = Configuration.InnerResolution - new Point(18, 15)});
 
