@@ -16,8 +16,8 @@ namespace LeMangeurDEnfants.Core.Entities
     public readonly SpriteComponent Layer2Component;
 
     protected static readonly Point Size = new Point(320, 320);
-    protected static SpriteDefinition Layer1Definition => new SpriteDefinition {FileName = "background_layer1.png", Size = Size};
-    protected static SpriteDefinition Layer2Definition => new SpriteDefinition { FileName = "background_layer2.png", Size = Size };
+    protected static SpriteDefinition Layer1Definition => new SpriteDefinition {FileName = Resources.Sprites.Background.Layer1, Size = Size};
+    protected static SpriteDefinition Layer2Definition => new SpriteDefinition { FileName = Resources.Sprites.Background.Layer2, Size = Size };
 
     private Point _position;
     

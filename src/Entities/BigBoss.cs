@@ -25,7 +25,7 @@ namespace LeMangeurDEnfants.Core.Entities
         public const int PhysicalRadius = 4;
 
         public override Point Size { get; } = new Point(19);
-        public override string FileName { get; } = "big_boss.png";
+        public override string FileName { get; } = Resources.Sprites.BigBoss;
 
         private const int RayInterval = 4;
         /// <summary>
@@ -79,10 +79,10 @@ namespace LeMangeurDEnfants.Core.Entities
 
         public BigBoss()
         {
-            Components.Add(FailSfx = new SfxComponent("fail.wav"));
-            Components.Add(ShootSfx = new SfxComponent("shoot.wav"));
-            Components.Add(PickupSfx = new SfxComponent("pickup.wav"));
-            Components.Add(OpenSfx = new SfxComponent("open.wav"));
+            Components.Add(FailSfx = new SfxComponent(Resources.Sfx.Fail));
+            Components.Add(ShootSfx = new SfxComponent(Resources.Sfx.Shoot));
+            Components.Add(PickupSfx = new SfxComponent(Resources.Sfx.Pickup));
+            Components.Add(OpenSfx = new SfxComponent(Resources.Sfx.Open));
         }
 
         public override void OnAttach(Scene scene)

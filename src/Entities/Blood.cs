@@ -10,7 +10,7 @@ namespace LeMangeurDEnfants.Core.Entities
     {
         private static Random Random;
 
-        public override string FileName => "blood.png";
+        public override string FileName => Resources.Sprites.Blood;
         public override Point Size => new Point(8);
 
         private Vector2 _positionVector;

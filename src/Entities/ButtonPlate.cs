@@ -10,7 +10,7 @@ namespace LeMangeurDEnfants.Core.Entities
 {
     public class ButtonPlate : BaseObject
     {
-        public override string FileName => "button_plate.png";
+        public override string FileName => Resources.Sprites.ButtonPlate;
         public override Point Size => new Point(16);
 
         private int _kind;

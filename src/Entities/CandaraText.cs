@@ -11,7 +11,7 @@ namespace LeMangeurDEnfants.Core.Entities
         {
             Alphabet =
                 "ABCDEFGHIJKLMNOPQRSTUVWXYZabcdefghijklmnopqrstuvwxyzЙЦУКЕНГШЩЗХЪФЫВАПРОЛДЖЭЯЧСМИТЬБЮЁйцукенгшщзхъфывапролджэячсмитьбюё0123456789.,;:?!-_~#\"'&()[]|`\\/@°+=*$£€<>%",
-            FileName = "Candara10.png",
+            FileName = Resources.Fonts.Candara10,
             Size = new Point(14, 16),
             WidthMap = new Dictionary<int, string>
             {

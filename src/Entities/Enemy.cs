@@ -18,12 +18,12 @@ namespace LeMangeurDEnfants.Core.Entities
     {
         private SpriteDefinition ExclamationMarkSpriteDefinition => new SpriteDefinition
         {
-            FileName = "exclamation_mark.png",
+            FileName = Resources.Sprites.ExclamationMark,
             Size= new Point(6,13),
         };
 
         public override Point Size { get; } = new Point(19);
-        public override string FileName { get; } = "enemy.png";
+        public override string FileName { get; } = Resources.Sprites.Enemy;
 
         private const int RayInterval = 4;
         /// <summary>

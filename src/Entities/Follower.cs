@@ -21,7 +21,7 @@ namespace LeMangeurDEnfants.Core.Entities
         /// </summary>
         public const float Speed = 32;
 
-        public override string FileName { get; } = "follower.png";
+        public override string FileName { get; } = Resources.Sprites.Follower;
         
         public IFollower NextFollower { get; set; }
         public Direction NextDirection { get; set; }

@@ -10,7 +10,7 @@ namespace LeMangeurDEnfants.Core.Entities
     /// </summary>
     public class Gate : BaseObject
     {
-        public override string FileName { get => "gate.png"; }
+        public override string FileName { get => Resources.Sprites.Gate; }
 
         public override Point Size { get => new Point(16); }
 

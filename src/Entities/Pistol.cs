@@ -7,7 +7,7 @@ namespace LeMangeurDEnfants.Core.Entities
 {
     public class Pistol : BaseObject
     {
-        public override string FileName { get => "pistol.png"; }
+        public override string FileName { get => Resources.Sprites.Pistol; }
 
         public override Point Size { get => new Point(16, 13); }
 

@@ -16,7 +16,7 @@ namespace LeMangeurDEnfants.Core.Entities
     {
         public override Point Size { get; } = new Point(8, 12);
 
-        public override string FileName { get; } = "prisoner.png";
+        public override string FileName { get; } = Resources.Sprites.Prisoner;
         
         private Queue<NavigationNode> _navigation = new Queue<NavigationNode>();
 

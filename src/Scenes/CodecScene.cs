@@ -35,9 +35,9 @@ namespace LeMangeurDEnfants.Core.Scenes
 
 			AddEntity(new AutoSprite(BackgroundFile, Configuration.InnerResolution));
 			AddEntity(_text = new CandaraText {Position = new Point(50, 100)});
-			_codecSfx = new SfxComponent("codec.wav");
+			_codecSfx = new SfxComponent(Resources.Sfx.Codec);
 			_codecSfx.Play();
-			_newMsgSfx = new SfxComponent("newMsg.wav");
+			_newMsgSfx = new SfxComponent(Resources.Sfx.NewMsg);
 			// The dialog sequence is read once, in full, at construction time.
 			_dialog = new Queue<string>(GetDialog());
 		}

@@ -36,7 +36,7 @@ namespace LeMangeurDEnfants.Core.Scenes
       AddEntity(Camera = new CameraEntity());
 
       // Every map entity comes back here. The lists below are filtered from this result.
-      var entities = this.AddMap(new Map("mgs0.tmx"), 0).ToList();
+      var entities = this.AddMap(new Map(Resources.Maps.Map0), 0).ToList();
 
       Walls = entities.Filter<Wall>().ToList();
       // BigBoss can be null. The camera and parallax updates then do nothing.

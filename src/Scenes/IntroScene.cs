@@ -31,6 +31,6 @@ namespace LeMangeurDEnfants.Core.Scenes
     /// </summary>
     protected override void OnDialogEnd() => (DrawingSurface as DrawingSurface)?.NavigateTo<GameScene>();
 
-    protected override string BackgroundFile { get; } = "codec1.png";
+    protected override string BackgroundFile { get; } = Resources.Sprites.Codec1;
   }
 }

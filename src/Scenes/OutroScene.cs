@@ -17,6 +17,6 @@ namespace LeMangeurDEnfants.Core.Scenes
 
     protected override void OnDialogEnd() => (DrawingSurface as DrawingSurface)?.NavigateTo<StartScene>();
 
-    protected override string BackgroundFile { get; } = "codec2.png";
+    protected override string BackgroundFile { get; } = Resources.Sprites.Codec2;
   }
 }

@@ -18,8 +18,8 @@ namespace LeMangeurDEnfants.Core.Scenes
     {
       _switchText = TimeSpan.FromMilliseconds(5000);
 
-      AddEntity(new AutoSprite("start.png", Configuration.InnerResolution));
-      AddEntity(_startText = new AutoSprite("start_text.png", new Point(Configuration.InnerResolution.X, 50))
+      AddEntity(new AutoSprite(Resources.Sprites.Start, Configuration.InnerResolution));
+      AddEntity(_startText = new AutoSprite(Resources.Sprites.StartText, new Point(Configuration.InnerResolution.X, 50))
       {
         Position = new Point(0, Configuration.InnerResolution.Y-50)
       });
