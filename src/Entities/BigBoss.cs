@@ -31,7 +31,7 @@ namespace LeMangeurDEnfants.Core.Entities
         /// <summary>
         /// Shooting reach: the ray stops once it has travelled 128 pixels, 32 steps of 4.
         /// </summary>
-        private const int MaxRayLength = 4 * 32;
+        private const int MaxRayLength = RayInterval * 32;
 
         /// <summary>
         /// Sub-pixel position; Position is only its rounded copy, so small per-frame steps are not

@@ -30,7 +30,7 @@ namespace LeMangeurDEnfants.Core.Entities
         /// A guard sees 96 pixels ahead, shorter than the boss's 128 pixel shot, so the boss can
         /// outrange a guard.
         /// </summary>
-        private const int MaxRayLength = 4 * 24;
+        private const int MaxRayLength = RayInterval * 24;
 
         private SpriteComponent _mark;
         private Vector2 _positionVector;

@@ -108,7 +108,7 @@ namespace LeMangeurDEnfants.Core.Scenes
       // The factor runs from 1 at the top-left corner down to 0. With ratios of 0.5 and 0.5 the
       // factor is 0.5, so Y is 30.
       var factor = 1 - (ratioX + ratioY) / 2;
-      Background.Position = new Point(0, (int)(60 * factor));
+      Background.Position = new Point(0, (int)(Background.LimitY * factor));
     }
 
     private void CenterCamera()
