@@ -129,7 +129,7 @@ namespace LeMangeurDEnfants.Core.Entities
             else if (down && CanTurnDown)
                 _nextDirection = Direction.Down;
 
-            var movingSideways = false;
+            var hasTurned = false;
             // The queued direction is applied only once the cooldown has expired, so a key tapped
             // early is kept and honoured later.
             if (_timeToTurn == TimeSpan.Zero && CurrentDirection != _nextDirection)
@@ -137,7 +137,7 @@ namespace LeMangeurDEnfants.Core.Entities
                 CurrentDirection = _nextDirection;
                 _timeToTurn = TimeSpan.FromMilliseconds(TimeToTurn);
                 _isMoving = true;
-                movingSideways = true;
+                hasTurned = true;
             }
 
             if (_isMoving)
@@ -148,7 +148,7 @@ namespace LeMangeurDEnfants.Core.Entities
 
             // After a turn, resync the float position to the rounded one and hand the turning
             // point to the followers so they turn at the same spot.
-            if (movingSideways)
+            if (hasTurned)
             {
                 _positionVector = Position.ToVector2();
                 NotifyFollower();
@@ -240,30 +240,29 @@ namespace LeMangeurDEnfants.Core.Entities
         {
             if (Scene is GameScene gameScene)
             {
-                bool found = false;
-                var rayTarget = Point.Zero;
+                bool isBehind = false;
+                var rayStep = Point.Zero;
                 var currentRay = Point.Zero;
                 switch (CurrentDirection)
                 {
                     case Direction.Left:
-                        // A guard behind the boss is marked found, which skips the ray loop and
-                        // returns false.
-                        if (enemy.Position.X > Position.X) found = true; else rayTarget = new Point(-RayInterval, 0);
+                        // A guard behind the boss skips the ray loop, so the shot returns false.
+                        if (enemy.Position.X > Position.X) isBehind = true; else rayStep = new Point(-RayInterval, 0);
                         break;
                     case Direction.Up:
-                        if (enemy.Position.Y > Position.Y) found = true; else rayTarget = new Point(0, -RayInterval);
+                        if (enemy.Position.Y > Position.Y) isBehind = true; else rayStep = new Point(0, -RayInterval);
                         break;
                     case Direction.Right:
-                        if (enemy.Position.X < Position.X) found = true; else rayTarget = new Point(RayInterval, 0);
+                        if (enemy.Position.X < Position.X) isBehind = true; else rayStep = new Point(RayInterval, 0);
                         break;
                     case Direction.Down:
-                        if (enemy.Position.Y < Position.Y) found = true; else rayTarget = new Point(0, RayInterval);
+                        if (enemy.Position.Y < Position.Y) isBehind = true; else rayStep = new Point(0, RayInterval);
                         break;
                 }
 
-                while (!found && Math.Abs(currentRay.X) + Math.Abs(currentRay.Y) < MaxRayLength)
+                while (!isBehind && Math.Abs(currentRay.X) + Math.Abs(currentRay.Y) < MaxRayLength)
                 {
-                    currentRay += rayTarget;
+                    currentRay += rayStep;
 
                     var rayOffset1 = CurrentDirection.IsHorizontal()
                         ? new Point(0, -RayInterval)

@@ -213,8 +213,8 @@ namespace LeMangeurDEnfants.Core.Entities
             try
             {
                 _navigation.Clear();
-                var query = Path.Split(' ').Select(x => x.ToUpperInvariant()).ToList();
-                foreach (var step in query)
+                var steps = Path.Split(' ').Select(x => x.ToUpperInvariant()).ToList();
+                foreach (var step in steps)
                 {
                     var node = new NavigationNode();
                     var kind = step[0];
@@ -229,22 +229,22 @@ namespace LeMangeurDEnfants.Core.Entities
                             break;
                         case 'L':
                             node.Direction = Direction.Left;
-                            ParseKind(info, node, previousPosition);
+                            ParseTrigger(info, node, previousPosition);
                             previousPosition = node.Trigger;
                             break;
                         case 'U':
                             node.Direction = Direction.Up;
-                            ParseKind(info, node, previousPosition);
+                            ParseTrigger(info, node, previousPosition);
                             previousPosition = node.Trigger;
                             break;
                         case 'R':
                             node.Direction = Direction.Right;
-                            ParseKind(info, node, previousPosition);
+                            ParseTrigger(info, node, previousPosition);
                             previousPosition = node.Trigger;
                             break;
                         case 'D':
                             node.Direction = Direction.Down;
-                            ParseKind(info, node, previousPosition);
+                            ParseTrigger(info, node, previousPosition);
                             previousPosition = node.Trigger;
                             break;
                         // An S step, or any unknown letter, still enqueues a default node.
@@ -269,9 +269,9 @@ namespace LeMangeurDEnfants.Core.Entities
             
         }
 
-        internal static void ParseKind(string query, NavigationNode node, Point fromPosition)
+        internal static void ParseTrigger(string offset, NavigationNode node, Point fromPosition)
         {
-                var split = query.Split(',');
+                var split = offset.Split(',');
                 node.Type = NavigationNodeType.Trigger;
                 node.Trigger = new Point(int.Parse(split[0]) * GameScene.TileSize.X,
                     int.Parse(split[1]) * GameScene.TileSize.Y) + fromPosition;
@@ -299,7 +299,7 @@ namespace LeMangeurDEnfants.Core.Entities
             {
                 follower = baseObject as IHaveFollower;
                 
-                if (DoesSee(scene, baseObject)) FoundFollower();
+                if (DoesSee(scene, baseObject)) RaiseAlarm();
             }
         }
 
@@ -309,31 +309,31 @@ namespace LeMangeurDEnfants.Core.Entities
         /// </summary>
         private bool DoesSee(GameScene scene, BaseObject @object)
         {
-            bool found = false;
-            var rayTarget = Point.Zero;
+            bool isBehind = false;
+            var rayStep = Point.Zero;
             var currentRay = Point.Zero;
             switch (CurrentDirection)
             {
                 case Direction.Left:
-                    if (@object.Position.X > Position.X) found = true;
-                    else rayTarget = new Point(-RayInterval, 0);
+                    if (@object.Position.X > Position.X) isBehind = true;
+                    else rayStep = new Point(-RayInterval, 0);
                     break;
                 case Direction.Up:
-                    if (@object.Position.Y > Position.Y) found = true;
-                    else rayTarget = new Point(0, -RayInterval);
+                    if (@object.Position.Y > Position.Y) isBehind = true;
+                    else rayStep = new Point(0, -RayInterval);
                     break;
                 case Direction.Right:
-                    if (@object.Position.X < Position.X) found = true;
-                    else rayTarget = new Point(RayInterval, 0);
+                    if (@object.Position.X < Position.X) isBehind = true;
+                    else rayStep = new Point(RayInterval, 0);
                     break;
                 case Direction.Down:
-                    if (@object.Position.Y < Position.Y) found = true;
-                    else rayTarget = new Point(0, RayInterval);
+                    if (@object.Position.Y < Position.Y) isBehind = true;
+                    else rayStep = new Point(0, RayInterval);
                     break;
             }
-            while (!found && Math.Abs(currentRay.X) + Math.Abs(currentRay.Y) < MaxRayLength)
+            while (!isBehind && Math.Abs(currentRay.X) + Math.Abs(currentRay.Y) < MaxRayLength)
             {
-                currentRay += rayTarget;
+                currentRay += rayStep;
 
                 var rayOffset1 = CurrentDirection.IsHorizontal() ? new Point(0, -RayInterval) : new Point(-RayInterval, 0);
                 var rayOffset2 = CurrentDirection.IsHorizontal() ? new Point(0, RayInterval) : new Point(RayInterval, 0);
@@ -366,11 +366,11 @@ namespace LeMangeurDEnfants.Core.Entities
             }
             else
             {
-                FoundFollower();
+                RaiseAlarm();
             }
         }
 
-        private void FoundFollower()
+        private void RaiseAlarm()
         {
             // Raising the alarm reuses the dead flag, so the guard freezes and stops looking.
             _isDead = true;

@@ -53,9 +53,9 @@ namespace LeMangeurDEnfants.Core.Scenes
       AddEntity(new IndicatorPistol {Position = Configuration.InnerResolution - new Point(18, 15)});
 
       // Each transformable map entity is attached to the camera.
-      foreach (var iCanTransform in entities.Filter<ICanTransform>())
+      foreach (var transformable in entities.Filter<ICanTransform>())
       {
-        Camera.AttachTo(iCanTransform);
+        Camera.AttachTo(transformable);
       }
 
       // The camera starts at its target position, so there is no easing in on the first frame.

@@ -12,11 +12,11 @@ namespace LeMangeurDEnfants.Core.Scenes
   public class StartScene : Scene
   {
     private AutoSprite _startText;
-    private TimeSpan _switchText;
+    private TimeSpan _timeToSwitchText;
     
     public StartScene()
     {
-      _switchText = TimeSpan.FromMilliseconds(5000);
+      _timeToSwitchText = TimeSpan.FromMilliseconds(5000);
 
       AddEntity(new AutoSprite(Resources.Sprites.Start, Configuration.InnerResolution));
       AddEntity(_startText = new AutoSprite(Resources.Sprites.StartText, new Point(Configuration.InnerResolution.X, 50))
@@ -29,14 +29,14 @@ namespace LeMangeurDEnfants.Core.Scenes
     {
       base.OnUpdate(args);
 
-      if (_switchText > args.DeltaTime)
+      if (_timeToSwitchText > args.DeltaTime)
       {
-        _switchText -= args.DeltaTime;
+        _timeToSwitchText -= args.DeltaTime;
       }
       else
       {
         // The timer is clamped at zero, so the frame is set again on every later update.
-        _switchText = TimeSpan.Zero;
+        _timeToSwitchText = TimeSpan.Zero;
         _startText.Component.Frame = new Point(0, 1);
       }
 
