@@ -190,8 +190,7 @@ namespace LeMangeurDEnfants.Core.Entities
             {
                 // The node tells the follower to take this direction on reaching the boss's
                 // current point.
-                var node = new NavigationNode {Direction = CurrentDirection};
-                node.Trigger = Position;
+                var node = new NavigationNode {Direction = CurrentDirection, Trigger = Position};
                 NextFollower.AddNavigationNode(node);
             }
         }

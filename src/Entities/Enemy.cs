@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.ComponentModel.Design;
 using System.Diagnostics;
 using System.Linq;
-using System.Xml.Linq;
 using LeMangeurDEnfants.Core.Scenes;
 using Microsoft.Xna.Framework;
 using MonoGame.FourEngine;
