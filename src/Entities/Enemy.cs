@@ -305,7 +305,7 @@ namespace LeMangeurDEnfants.Core.Entities
         /// Same ray walk as the boss's shot: targets behind the guard are never seen, and walls
         /// block sight.
         /// </summary>
-        private bool DoesSee(GameScene scene, BaseObject @object)
+        private bool DoesSee(GameScene scene, BaseObject target)
         {
             bool isBehind = false;
             var rayStep = Point.Zero;
@@ -313,19 +313,19 @@ namespace LeMangeurDEnfants.Core.Entities
             switch (CurrentDirection)
             {
                 case Direction.Left:
-                    if (@object.Position.X > Position.X) isBehind = true;
+                    if (target.Position.X > Position.X) isBehind = true;
                     else rayStep = new Point(-RayInterval, 0);
                     break;
                 case Direction.Up:
-                    if (@object.Position.Y > Position.Y) isBehind = true;
+                    if (target.Position.Y > Position.Y) isBehind = true;
                     else rayStep = new Point(0, -RayInterval);
                     break;
                 case Direction.Right:
-                    if (@object.Position.X < Position.X) isBehind = true;
+                    if (target.Position.X < Position.X) isBehind = true;
                     else rayStep = new Point(RayInterval, 0);
                     break;
                 case Direction.Down:
-                    if (@object.Position.Y < Position.Y) isBehind = true;
+                    if (target.Position.Y < Position.Y) isBehind = true;
                     else rayStep = new Point(0, RayInterval);
                     break;
             }
@@ -343,7 +343,7 @@ namespace LeMangeurDEnfants.Core.Entities
                     return false;
                 }
                 
-                if (@object.Collide(rayPoint1) || @object.Collide(rayPoint2))
+                if (target.Collide(rayPoint1) || target.Collide(rayPoint2))
                 {
                     return true;
                 }
